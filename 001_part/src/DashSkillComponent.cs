@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class DashSkillComponent : ECSComponent
+{
+    public bool blocking;
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class Entity : MonoBehaviour
+{
+    public int id;
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Base of every event raised through EventBus.
+/// </summary>
+public abstract class GameEvent
+{
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class IsDizzyComponent : ECSComponent
+{
+    public DamageType damageType;
+}

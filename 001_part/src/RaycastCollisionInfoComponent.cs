@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class RaycastCollisionInfoComponent : ECSComponent
+{
+    public bool below;
+    public bool OnCollisionDown;
+}

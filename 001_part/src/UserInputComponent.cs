@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class UserInputComponent : ECSComponent
+{
+    public bool jump;
+    public bool lastFrameJump;
+}
