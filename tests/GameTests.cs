@@ -130,10 +130,13 @@ public class GameTests
     [Fact]
     public void DeathIsRegularBelowSixDamageAndHeavyFromSix()
     {
-        EventBus.Raise(new GameEvent_EntityDies(Id(stage.boss), 5.9f));
-        EventBus.Raise(new GameEvent_EntityDies(Id(stage.enemy), 6f));
-        Assert.True(Anim(stage.boss).GetBool("regularDeath") && !Anim(stage.boss).GetBool("heavyDeath"));
-        Assert.True(Anim(stage.enemy).GetBool("heavyDeath") && !Anim(stage.enemy).GetBool("regularDeath"));
+        foreach (GameObject o in new[] { stage.boss, stage.enemy })
+        {
+            EventBus.Raise(new GameEvent_EntityDies(Id(o), 5.9f));
+            Assert.True(Anim(o).GetBool("regularDeath") && !Anim(o).GetBool("heavyDeath"));
+            EventBus.Raise(new GameEvent_EntityDies(Id(o), 6f));
+            Assert.True(Anim(o).GetBool("heavyDeath"));
+        }
     }
 
     [Fact]
