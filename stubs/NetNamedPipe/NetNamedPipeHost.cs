@@ -19,6 +19,7 @@ namespace System.ServiceModel
         readonly Type contract;
         readonly string pipeName;
         readonly CancellationTokenSource stop = new CancellationTokenSource();
+        NamedPipeServerStream listening;
 
         public NetNamedPipeHost(object service, Type contract, string address)
         {
@@ -30,30 +31,35 @@ namespace System.ServiceModel
         /// <summary>Listens from the moment it returns, until Dispose.</summary>
         public void Open()
         {
-            var first = Listen();
-            Task.Run(() => Accept(first));
+            listening = Listen();
+            Task.Run(Accept);
         }
 
         NamedPipeServerStream Listen() => new NamedPipeServerStream(pipeName, PipeDirection.InOut, NamedPipeServerStream.MaxAllowedServerInstances, PipeTransmissionMode.Byte, PipeOptions.Asynchronous);
 
-        async Task Accept(NamedPipeServerStream pipe)
+        async Task Accept()
         {
-            while (!stop.IsCancellationRequested)
+            while (true)
             {
+                NamedPipeServerStream connected = listening;
                 try
                 {
-                    await pipe.WaitForConnectionAsync(stop.Token);
+                    await connected.WaitForConnectionAsync(stop.Token);
                 }
-                catch (OperationCanceledException)
+                catch (Exception) when (stop.IsCancellationRequested)
                 {
-                    pipe.Dispose();
                     return;
                 }
-                var connected = pipe;
-                pipe = Listen();
+                lock (stop)
+                {
+                    if (stop.IsCancellationRequested)
+                    {
+                        return;
+                    }
+                    listening = Listen();
+                }
                 _ = Task.Run(() => Serve(connected));
             }
-            pipe.Dispose();
         }
 
         void Serve(NamedPipeServerStream pipe)
@@ -104,9 +110,14 @@ namespace System.ServiceModel
             return reply;
         }
 
+        /// <summary>Stops listening at once; a connection not yet served is closed.</summary>
         public void Dispose()
         {
-            stop.Cancel();
+            lock (stop)
+            {
+                stop.Cancel();
+                listening?.Dispose();
+            }
         }
 
         class ResultWriter : BodyWriter
