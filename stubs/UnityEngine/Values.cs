@@ -45,9 +45,8 @@ namespace UnityEngine
 
     public static class Random
     {
-        static System.Random generator = new System.Random();
+        static readonly System.Random generator = new System.Random();
 
-        public static void InitState(int seed) => generator = new System.Random(seed);
         public static float value => (float)generator.NextDouble();
         /// <summary>The upper bound is left out.</summary>
         public static int Range(int minInclusive, int maxExclusive) => generator.Next(minInclusive, maxExclusive);
