@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.ServiceModel;
+using System.Threading;
 using CaldaRex.Wcf;
 using CaldaRex.Wcf.Model;
 using Xunit;
@@ -44,6 +45,7 @@ public class DisplayClientTests : IDisposable
         older.Open();
         Assert.True(client.IsDisplayConnected());
         Assert.Throws<FaultException>(() => client.GetPlatformVersion());
+        Assert.True(SpinWait.SpinUntil(() => older.Connections == 0, 5000), older.Connections + " channels left open");
     }
 
     [Fact]

@@ -163,11 +163,18 @@ namespace CaldaRex.Wcf
             // A new channel per call keeps operations independent, at the cost of a pipe
             // connection each time.
             IWcfDisplayService channel = factory.CreateChannel();
-            // If the call throws, Close below is skipped and the exception reaches the caller with
-            // the channel left open.
-            R r = func.Invoke(channel);
-            ((IClientChannel)channel).Close();
-            return r;
+            try
+            {
+                R r = func.Invoke(channel);
+                ((IClientChannel)channel).Close();
+                return r;
+            }
+            catch
+            {
+                // If the call throws, the channel is aborted and the exception reaches the caller.
+                ((IClientChannel)channel).Abort();
+                throw;
+            }
         }
     }
 }

@@ -1,7 +1,8 @@
 // Stand-in for the Windows-only package System.ServiceModel.NetNamedPipe (NetNamedPipeBinding and
-// NetNamedPipeSecurityMode). Each request connects a System.IO.Pipes client to the pipe named from
-// the address's path and carries the message, written with WCF's text encoder, as a length-prefixed
-// frame; the reply comes back the same way.
+// NetNamedPipeSecurityMode). Each channel connects a System.IO.Pipes client to the pipe named from
+// the address's path and keeps the connection until it is closed or aborted; each request carries
+// the message, written with WCF's text encoder, as a length-prefixed frame; the reply comes back the
+// same way.
 using System.IO;
 using System.IO.Pipes;
 using System.ServiceModel.Channels;
@@ -89,21 +90,29 @@ namespace System.ServiceModel
             Via = via;
         }
 
+        NamedPipeClientStream pipe;
+
         public EndpointAddress RemoteAddress { get; }
         public Uri Via { get; }
 
         public Message Request(Message message) => Request(message, DefaultSendTimeout);
 
+        /// <summary>Connects on the first request and keeps the connection until Close or Abort.</summary>
         public Message Request(Message message, TimeSpan timeout)
         {
-            using var pipe = new NamedPipeClientStream(".", NetNamedPipeBinding.PipeName(Via), PipeDirection.InOut);
-            try
+            if (pipe == null)
             {
-                pipe.Connect(0);
-            }
-            catch (Exception e) when (e is TimeoutException || e is IOException)
-            {
-                throw new EndpointNotFoundException("There was no endpoint listening at " + Via + ".", e);
+                var connecting = new NamedPipeClientStream(".", NetNamedPipeBinding.PipeName(Via), PipeDirection.InOut);
+                try
+                {
+                    connecting.Connect(0);
+                }
+                catch (Exception e) when (e is TimeoutException || e is IOException)
+                {
+                    connecting.Dispose();
+                    throw new EndpointNotFoundException("There was no endpoint listening at " + Via + ".", e);
+                }
+                pipe = connecting;
             }
             NetNamedPipeBinding.WriteFrame(pipe, message);
             return NetNamedPipeBinding.ReadFrame(pipe) ?? throw new CommunicationException("The pipe was closed before a reply came.");
@@ -119,6 +128,13 @@ namespace System.ServiceModel
         }
 
         public Message EndRequest(IAsyncResult result) => ((Task<Message>)result).GetAwaiter().GetResult();
+
+        /// <summary>Close and Abort both end here.</summary>
+        protected override void OnClosed()
+        {
+            pipe?.Dispose();
+            base.OnClosed();
+        }
 
         protected override void OnAbort() { }
         protected override void OnClose(TimeSpan timeout) { }

@@ -20,6 +20,7 @@ namespace System.ServiceModel
         readonly string pipeName;
         readonly CancellationTokenSource stop = new CancellationTokenSource();
         NamedPipeServerStream listening;
+        int connections;
 
         public NetNamedPipeHost(object service, Type contract, string address)
         {
@@ -62,16 +63,22 @@ namespace System.ServiceModel
             }
         }
 
+        /// <summary>Connections that a client has not yet closed.</summary>
+        public int Connections => connections;
+
+        /// <summary>Serves each request on the connection until the client closes its channel.</summary>
         void Serve(NamedPipeServerStream pipe)
         {
+            Interlocked.Increment(ref connections);
             using (pipe)
             {
-                Message request = NetNamedPipeBinding.ReadFrame(pipe);
-                if (request != null)
+                Message request;
+                while ((request = NetNamedPipeBinding.ReadFrame(pipe)) != null)
                 {
                     NetNamedPipeBinding.WriteFrame(pipe, Dispatch(request));
                 }
             }
+            Interlocked.Decrement(ref connections);
         }
 
         Message Dispatch(Message request)
