@@ -36,7 +36,7 @@ public class DebugJoysticks : MonoBehaviour
 		// Joystick button presses
 		//--------------------------------------------------
 
-		int KeyCodeNum = 350;
+		int KeyCodeNum = (int)KeyCode.Joystick1Button0;
 		int joystickNumber = 1;
 		int joystickBtnNum = 0;
 
