@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Runtime.Serialization;
-using CaldaRex.Wcf.Model;
 
 namespace CaldaRex.Wcf.Model
 {
